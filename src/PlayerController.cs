@@ -75,6 +75,7 @@ namespace Howl
                 // and no grab prompt is shown.
                 if (_joint.connectedBody != null)
                 {
+                    UIManager.Instance.ClearPrompt();
                     if (Input.GetKeyDown(KeyCode.E))
                     {
                         DropLetter();

@@ -63,6 +63,7 @@ public class GameTests
 		Play("aim L", "e", "wait .1");
 		Assert.Equal(Get<Rigidbody>("L"), Get<SpringJoint>("Player").connectedBody);
 		Assert.Contains("tether: (0.0, 1.0, 0.0) to (-4.0, 3.0, 6.0)", log.ToString());
+		Assert.False(Example.Find("Prompt").activeSelf);
 		Play("e", "wait .1");
 		Assert.Null(Get<SpringJoint>("Player").connectedBody);
 		Assert.EndsWith("tether: none\n", log.ToString());
