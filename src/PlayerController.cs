@@ -101,8 +101,8 @@ namespace Howl
         {
             _heldLetter = letter;
             _joint.connectedBody = letter.Rigidbody;
-            // The anchor is set to the letter's position at the moment of grabbing.
-            _joint.connectedAnchor = letter.Rigidbody.position;
+            // The anchor is the aimed point, in the letter's own space.
+            _joint.connectedAnchor = letter.transform.InverseTransformPoint(hitPos);
         }
 
         public void DeliverLetter(Letter letter)

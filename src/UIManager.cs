@@ -16,6 +16,7 @@ namespace Howl
 		[SerializeField] private float _hideOffset = 500f, _overshoot = 10f;
 
 		private float _startY;
+		private Coroutine _printing;
 
 		private IEnumerator Start()
 		{
@@ -81,7 +82,8 @@ namespace Howl
 
 				onComplete?.Invoke();
 			}
-			StartCoroutine(Routine());
+			if (_printing != null) StopCoroutine(_printing);
+			_printing = StartCoroutine(Routine());
 		}
 
 		public void AskForWord(string word)

@@ -7,17 +7,18 @@ using System.Reflection;
 
 namespace UnityEngine;
 
+public record Coroutine(MonoBehaviour owner, IEnumerator body)
+{
+	internal float until;
+}
+
 public static class Engine
 {
-	record Routine(MonoBehaviour owner, IEnumerator body)
-	{
-		public float until;
-	}
 
 	internal const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 	public static readonly List<GameObject> Objects = new();
 	internal static readonly List<Object> doomed = new();
-	static readonly List<Routine> routines = new();
+	internal static readonly List<Coroutine> routines = new();
 	static HashSet<(Collider, Collider)> touching = new();
 	public static bool HasQuit { get; internal set; }
 
@@ -48,7 +49,7 @@ public static class Engine
 			Send(b, "Start");
 		}
 		live.ForEach(b => Send(b, "Update"));
-		foreach (var r in waiting.Where(r => Time.time >= r.until))
+		foreach (var r in waiting.Where(r => Time.time >= r.until && routines.Contains(r)))
 			Resume(r);
 		DG.Tweening.Tweener.StepAll(deltaTime);
 		foreach (var b in All<Rigidbody>())
@@ -98,15 +99,16 @@ public static class Engine
 		}
 	}
 
-	internal static void Run(MonoBehaviour owner, IEnumerator body)
+	internal static Coroutine Run(MonoBehaviour owner, IEnumerator body)
 	{
-		var r = new Routine(owner, body);
+		var r = new Coroutine(owner, body);
 		routines.Add(r);
 		Resume(r);
+		return r;
 	}
 
 	// Runs to the next yield: null waits a frame, WaitForSeconds until its time has passed.
-	static void Resume(Routine r)
+	static void Resume(Coroutine r)
 	{
 		try
 		{

@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine), from what src/ calls; Engine.cs runs the frames. Plain
-// spheres and velocities: no gravity, joint pull, collision response or rendering.
+// Stand-in for the Unity engine (UnityEngine), from what src/ calls; Engine.cs runs the frames.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -90,13 +89,11 @@ public class Behaviour : Component
 public class MonoBehaviour : Behaviour
 {
 	internal bool started;
-	public void StartCoroutine(System.Collections.IEnumerator routine) => Engine.Run(this, routine);
+	public Coroutine StartCoroutine(System.Collections.IEnumerator routine) => Engine.Run(this, routine);
+	public void StopCoroutine(Coroutine routine) => Engine.routines.Remove(routine);
 }
 
-public class ScriptableObject : Object
-{
-	public static T CreateInstance<T>() where T : ScriptableObject, new() => new T();
-}
+public class ScriptableObject : Object { }
 
 public class Texture2D : Object { }
 public class MeshFilter : Component { }
@@ -121,6 +118,7 @@ public class Transform : Component
 	public Vector3 position, eulerAngles;
 	public Vector3 localPosition { get => position; set => position = value; }
 	public Vector3 forward => Rotate(new(0, 0, 1));
+	public Vector3 InverseTransformPoint(Vector3 p) => new(Vector3.Dot(p - position, Rotate(new(1, 0, 0))), Vector3.Dot(p - position, Rotate(new(0, 1, 0))), Vector3.Dot(p - position, forward));
 
 	// Turns v by the Euler angles as Unity does: about z, then x, then y.
 	internal Vector3 Rotate(Vector3 v)

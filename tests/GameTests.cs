@@ -62,6 +62,7 @@ public class GameTests
 	{
 		Play("aim L", "e", "wait .1");
 		Assert.Equal(Get<Rigidbody>("L"), Get<SpringJoint>("Player").connectedBody);
+		Assert.InRange(Get<SpringJoint>("Player").connectedAnchor.magnitude, .49f, .51f);
 		Assert.Contains("tether: (0.0, 1.0, 0.0) to (-4.0, 3.0, 6.0)", log.ToString());
 		Assert.False(Example.Find("Prompt").activeSelf);
 		Play("e", "wait .1");
@@ -101,7 +102,8 @@ public class GameTests
 	[Fact]
 	public void DeliveringALetterRemovesItAndItsHologramAndCalCountsWhatIsLeft()
 	{
-		Play("aim L", "e", "move L -4 1 -6", "wait 3");
+		Play("wait 7", "aim L", "e", "move L -4 1 -6", "wait 3");
+		Assert.InRange(At("Panel").y, -1, 1);
 		Assert.Null(Example.Find("L") ?? Example.Find("HologramL"));
 		Assert.Null(Get<SpringJoint>("Player").connectedBody);
 		Assert.Contains("delivered: L\n", log.ToString());
