@@ -14,7 +14,6 @@ public record Coroutine(MonoBehaviour owner, IEnumerator body)
 
 public static class Engine
 {
-
 	internal const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 	public static readonly List<GameObject> Objects = new();
 	internal static readonly List<Object> doomed = new();

@@ -118,7 +118,11 @@ public class Transform : Component
 	public Vector3 position, eulerAngles;
 	public Vector3 localPosition { get => position; set => position = value; }
 	public Vector3 forward => Rotate(new(0, 0, 1));
-	public Vector3 InverseTransformPoint(Vector3 p) => new(Vector3.Dot(p - position, Rotate(new(1, 0, 0))), Vector3.Dot(p - position, Rotate(new(0, 1, 0))), Vector3.Dot(p - position, forward));
+	public Vector3 InverseTransformPoint(Vector3 p)
+	{
+		p -= position;
+		return new(Vector3.Dot(p, Rotate(new(1, 0, 0))), Vector3.Dot(p, Rotate(new(0, 1, 0))), Vector3.Dot(p, forward));
+	}
 
 	// Turns v by the Euler angles as Unity does: about z, then x, then y.
 	internal Vector3 Rotate(Vector3 v)
