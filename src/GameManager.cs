@@ -29,7 +29,7 @@ namespace Howl
 
             // Notify player of progress
             int remaining = _dropoffs.Count(x => !x.Completed);
-            // The count includes the dropoff just finished: four dropoffs with two done prints
+            // The dropoff just finished is already completed, so four dropoffs with two done print
             // "Just 2 to go".
             UIManager.Instance.PrintText($"That's the letter <b>{letter}</b>! Just {remaining} to go.");
         }
